@@ -5,13 +5,11 @@ namespace CALVILIO.POS.Setup;
 
 static class ApplicationConfiguration {
 	/// <summary>
-	/// Classic rendering, no DPI scaling and the designer's 8.25pt font keep the fixed layouts
-	/// sized as designed.
+	/// Classic rendering keeps the fixed layouts sized as designed. On .NET Framework the process
+	/// is already DPI unaware and the default font is the designer's 8.25pt Microsoft Sans Serif.
 	/// </summary>
 	public static void Initialize() {
 		Application.EnableVisualStyles();
 		Application.SetCompatibleTextRenderingDefault(defaultValue: true);
-		Application.SetHighDpiMode(HighDpiMode.DpiUnaware);
-		Application.SetDefaultFont(new System.Drawing.Font(new System.Drawing.FontFamily("Microsoft Sans Serif"), 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point));
 	}
 }

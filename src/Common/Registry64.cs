@@ -90,13 +90,13 @@ public class Registry64
     {
         // Hive values are the predefined negative HKEY constants; widening them from int
         // sign-extends, which gives the handle values Windows expects on 64-bit.
-        var result = RegCreateKeyEx(new nint((int)hive),
+        var result = RegCreateKeyEx(new IntPtr((int)hive),
             path,
             0,
             null,
             RegOption.NonVolatile,
             SAM_DESIRED,
-            nint.Zero,
+            IntPtr.Zero,
             out var ptr,
             out var wasCreated);
 
@@ -108,7 +108,7 @@ public class Registry64
 
     public static RegistryKey Open(RegistryHive hive, string path, RegSAM sam = RegSAM.AllAccess)
     {
-        var result = RegOpenKeyEx(new nint((int)hive),
+        var result = RegOpenKeyEx(new IntPtr((int)hive),
             path,
             RegOption.NonVolatile,
             sam | RegSAM.WOW64_64Key,
@@ -127,11 +127,11 @@ public class Registry64
     /// </summary>
     public class RegistryKey(nint hKey) : IDisposable
     {
-        private readonly nint hKey = hKey == nint.Zero ? throw new ArgumentException("No se puede crear una clave de registro si un handle válido") : hKey;
+        private readonly nint hKey = hKey == IntPtr.Zero ? throw new ArgumentException("No se puede crear una clave de registro si un handle válido") : hKey;
 
         public void Dispose()
         {
-            if (hKey != nint.Zero)
+            if (hKey != IntPtr.Zero)
             {
                 RegCloseKey(hKey);
             }

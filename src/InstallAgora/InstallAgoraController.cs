@@ -63,7 +63,7 @@ public class InstallAgoraController {
 		// The MSI runs on a pool thread while this loop pumps UI messages every 50 ms, so the
 		// wizard stays responsive. The method returns only after the MSI finishes.
 		ThreadPool.QueueUserWorkItem(x => {
-			var exePath = Path.GetDirectoryName(Environment.ProcessPath);
+			var exePath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             Util.Log.Debug(string.Format("Current Path: {0}", exePath));
             Util.Log.Debug("Lanzando la instalación de la aplicación");
             var msiFilePath = Path.Combine(Path.Combine(exePath, "Agora Restaurant"), "data.msi");

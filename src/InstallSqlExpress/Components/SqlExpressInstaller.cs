@@ -113,7 +113,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
 		}
         private static string GetSqlExpressSetupFilePath()
         {
-            return Path.Combine(Path.GetDirectoryName(Environment.ProcessPath), "SqlExpress\\SQLEXPR_x64_ENU.EXE");
+            return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SqlExpress\\SQLEXPR_x64_ENU.EXE");
         }
 
         private void RemoveSQLDelayedStart()

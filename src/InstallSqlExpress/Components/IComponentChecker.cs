@@ -1,0 +1,7 @@
+namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
+{
+    public interface IComponentChecker
+    {
+        bool IsInstalled();
+    }
+}
