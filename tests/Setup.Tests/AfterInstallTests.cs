@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,9 +16,12 @@ public class AfterInstallTests : SetupTest
             Click("Siguiente"), Type("txtInstallLocation", InstallFolder), Tick("chkHub"), Click("Siguiente"),
             Click("Instalar"), Click("Terminar"), Click("Yes"), Click("OK"));
         var serviceRan = File.Exists(Util.ServerStartedFlagFile) && File.Exists(Path.Combine(State, "services/Ágora/pid"));
-        AgoraProcessManager.KillRequiredApplications();
+        // A reinstall stops the running service first.
+        InstallFeatures(Util.SERVER_FEATURE);
+        Assert.False(File.Exists(Path.Combine(State, "services/Ágora/pid")));
 
         Assert.Equal(0, exitCode);
+        Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), GetValue(AGORA_KEY, "SupportContract"));
         Assert.Equal("La instalación de Ágora se ha completado con éxito.", Messages[Messages.Count - 1]);
         Assert.True(serviceRan);
         Assert.Equal("auto", ReadState("services/Ágora/start").Trim());
@@ -37,7 +41,7 @@ public class AfterInstallTests : SetupTest
         File.WriteAllText(Path.Combine(InstallFolder, "server.settings.xml"), "<ServerSettings><InstallationType>Hub</InstallationType></ServerSettings>");
         InstallFeatures(Util.SERVER_FEATURE);
 
-        Assert.Equal(0, DeployConfigurationFiles());
+        Assert.Equal(0, RunAsUser(DeployConfigurationFiles));
 
         Assert.Equal("<log4net />", File.ReadAllText(Path.Combine(InstallFolder, "log4net.config")));
         Assert.Contains("<InstallationType>Standalone</InstallationType>", File.ReadAllText(Path.Combine(InstallFolder, "server.settings.xml")));
@@ -46,7 +50,7 @@ public class AfterInstallTests : SetupTest
         Directory.Delete(InstallFolder, true);
         InstallFeatures(Util.POS_FEATURE);
 
-        Assert.Equal(0, DeployConfigurationFiles());
+        Assert.Equal(0, RunAsUser(DeployConfigurationFiles));
 
         Assert.Equal(new[] { "hibernate.cfg.xml", "log4net.config", "pos.settings.xml" },
             Directory.GetFiles(InstallFolder).Select(Path.GetFileName).OrderBy(name => name));
@@ -55,7 +59,7 @@ public class AfterInstallTests : SetupTest
     [Fact]
     public void SecurityPolicyIsAppliedAndTheUrlIsReservedOnce()
     {
-        Assert.Equal(0, new SecurityPolicyManager().Apply("CALVILIO.POS.Setup.SecurityConfig.inf"));
+        Assert.Equal(0, RunAsUser(() => new SecurityPolicyManager().Apply("CALVILIO.POS.Setup.SecurityConfig.inf")));
         new NativeBridgeConfigurator().Configure();
         new NativeBridgeConfigurator().Configure();
 
