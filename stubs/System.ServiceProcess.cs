@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace System.ServiceProcess
 {
-    public enum ServiceControllerStatus { Stopped = 1, StartPending, StopPending, Running }
+    public enum ServiceControllerStatus { Stopped = 1, Running = 4 }
 
     public class ServiceController
     {
