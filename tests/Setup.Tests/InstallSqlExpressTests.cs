@@ -61,4 +61,34 @@ public class InstallSqlExpressTests : SetupTest
         Assert.Contains("INSTANCENAME=\"AGORA\"", configuration);
         Assert.DoesNotMatch("%(INSTALLSHAREDDIR|INSTALLSHAREDWOWDIR|INSTANCEDIR|SQLSYSADMINACCOUNTS)%", configuration);
     }
+
+    [Fact]
+    public void SqlExtractionFailureOrMissingMediaShowsAnError()
+    {
+        InstallFeatures(Util.SERVER_FEATURE);
+        // A file where the setup folder goes makes the extraction fail.
+        File.WriteAllText(setupFolder, "");
+        try
+        {
+            Assert.Equal(2, RunAsUser(presenter.Install, Click("Yes"), Click("OK")));
+        }
+        finally
+        {
+            File.Delete(setupFolder);
+        }
+
+        var media = Path.Combine(Path.GetDirectoryName(typeof(Util).Assembly.Location), "SqlExpress", "SQLEXPR_x64_ENU.EXE");
+        File.Move(media, media + ".aside");
+        try
+        {
+            Assert.Equal(-1, RunAsUser(presenter.Install, Click("Yes"), Click("OK")));
+        }
+        finally
+        {
+            File.Move(media + ".aside", media);
+        }
+
+        Assert.EndsWith("Código de Error: 2 (0x00000002)", Messages[1]);
+        Assert.EndsWith("Código de Error: -1 (0xFFFFFFFF)", Messages[3]);
+    }
 }

@@ -9,10 +9,12 @@ using CALVILIO.POS.Setup.Common;
 namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
 {
 	public class SqlExpressInstaller : IComponentInstaller {
+        private const int REBOOT_REQUIRED_EXIT_CODE = 3010;
 
         /// <summary>
-        /// Returns 0 on success, otherwise the failing extractor or setup exit code. The result is
-        /// also shown in hex, for example 3010 as 0x00000BC2.
+        /// Returns 0 on success, 3010 when setup succeeded but asks for a reboot, -1 when extraction
+        /// or setup throws, otherwise the failing extractor or setup exit code. A failure is also
+        /// shown in hex, for example 1603 as 0x00000643.
         /// </summary>
         public int Install()
         {
@@ -29,9 +31,14 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
                     if (result == 0)
                         result = InstallSql(setupFolder);
                 }
+                catch (Exception ex)
+                {
+                    Util.Log.Error("Error al instalar SQL Server 2022 Express Edition", ex);
+                    result = -1;
+                }
                 finally
                 {
-                    if (result == 0)
+                    if (result == 0 || result == REBOOT_REQUIRED_EXIT_CODE)
                     {
                         // Runs only on success. A failure here is logged and does not change the
                         // result.
@@ -50,7 +57,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
         private static int InstallSql(string setupFolder)
         {
             Util.Log.Debug("Instalando de SqlExpress");
-            var installerProcess = new Process
+            using var installerProcess = new Process
 			{
 				StartInfo =
 				{
@@ -71,7 +78,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
 		private static int ExtractSQLInstallerTo(string folder)
 		{
 			Util.Log.Debug("Extrayendo instalador de SqlExpress a " + folder);
-			var extractorProcess = new Process
+			using var extractorProcess = new Process
 			{
 				StartInfo =
 				{
@@ -84,9 +91,9 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
             Util.Log.Debug("Esperando a que termine la extracción del instalador de SqlExpress");
             extractorProcess.WaitForExit();
             Util.Log.Debug("Terminada extracción de SqlExpress. ExitCode: " + extractorProcess.ExitCode);
-			// Runs whatever the extraction exit code. That code is returned only after the file is
-			// written.
-			CopyConfigFile(folder);
+			// The configuration file is written only into a successful extraction.
+			if (extractorProcess.ExitCode == 0)
+				CopyConfigFile(folder);
 			return extractorProcess.ExitCode;
 		}
 
@@ -129,7 +136,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
                 startInfo.CreateNoWindow = true;
                 startInfo.UseShellExecute = true;
 
-                var process = Process.Start(startInfo);
+                using var process = Process.Start(startInfo);
                 process?.WaitForExit();
                 Util.Log.Debug("Inicio retardado de MSSQL$AGORA eliminado");
             }
