@@ -16,7 +16,7 @@ public class NativeBridgeConfigurator
         // ignored because deleting fails when nothing is reserved.
         this.RemovePreviousUrlAcl(urlPrefix);
 
-        var process = Process.Start(new ProcessStartInfo
+        using var process = Process.Start(new ProcessStartInfo
         {
             CreateNoWindow = true,
             WindowStyle = ProcessWindowStyle.Hidden,
@@ -44,7 +44,7 @@ public class NativeBridgeConfigurator
 
     private void RemovePreviousUrlAcl(string urlPrefix)
     {
-        var process = Process.Start(new ProcessStartInfo
+        using var process = Process.Start(new ProcessStartInfo
         {
             CreateNoWindow = true,
             WindowStyle = ProcessWindowStyle.Hidden,

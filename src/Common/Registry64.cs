@@ -164,6 +164,7 @@ public class Registry64
             var lenght = value.Length + 1;
             var valuePtr = Marshal.StringToHGlobalAnsi(value);
             var result = RegSetValueEx(hKey, name, 0, RegistryValueKind.String, valuePtr, lenght);
+            Marshal.FreeHGlobal(valuePtr);
             CheckResult(result, $"No se ha podido establecer el valor {name}");
         }
 
@@ -173,6 +174,7 @@ public class Registry64
             var valueHandle = GCHandle.Alloc(value, GCHandleType.Pinned);
             var result = RegSetValueEx(hKey, name, 0, RegistryValueKind.DWord, valueHandle.AddrOfPinnedObject(),
                 Marshal.SizeOf(typeof(int)));
+            valueHandle.Free();
             CheckResult(result, $"No se ha podido establecer el valor {name}");
         }
     }
