@@ -59,7 +59,7 @@ public class Registry64
     /// <summary>
     /// Every key opened or created here gets full access in the 64-bit view.
     /// </summary>
-    private const Registry64.RegSAM SAM_DESIRED = RegSAM.WOW64_64Key | RegSAM.AllAccess;
+    private const RegSAM SAM_DESIRED = RegSAM.WOW64_64Key | RegSAM.AllAccess;
 
     [Flags]
     private enum RegOption
@@ -161,9 +161,9 @@ public class Registry64
         {
             // The string is ANSI, one byte per ASCII character plus the terminating null: 17
             // characters give 18 bytes.
-            var lenght = value.Length + 1;
+            var length = value.Length + 1;
             var valuePtr = Marshal.StringToHGlobalAnsi(value);
-            var result = RegSetValueEx(hKey, name, 0, RegistryValueKind.String, valuePtr, lenght);
+            var result = RegSetValueEx(hKey, name, 0, RegistryValueKind.String, valuePtr, length);
             Marshal.FreeHGlobal(valuePtr);
             CheckResult(result, $"No se ha podido establecer el valor {name}");
         }
