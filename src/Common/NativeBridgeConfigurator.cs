@@ -21,10 +21,10 @@ public class NativeBridgeConfigurator
             CreateNoWindow = true,
             WindowStyle = ProcessWindowStyle.Hidden,
             FileName = "netsh",
-            Arguments = $"http add urlacl url={urlPrefix} sddl=\"{"D:(A;;GX;;;BU)"}\"",
+            Arguments = $"http add urlacl url={urlPrefix} sddl=\"D:(A;;GX;;;BU)\"",
             RedirectStandardOutput = true,
             UseShellExecute = false,
-        })!;
+        });
 
         // Output is read before waiting, so a full pipe cannot block netsh.
         var output = process.StandardOutput.ReadToEnd();
@@ -52,7 +52,7 @@ public class NativeBridgeConfigurator
             Arguments = "http delete urlacl url=" + urlPrefix,
             RedirectStandardOutput = true,
             UseShellExecute = false
-        })!;
+        });
 
         if (!process.WaitForExit((int)TimeSpan.FromSeconds(30).TotalMilliseconds))
         {
