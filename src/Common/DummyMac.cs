@@ -41,7 +41,7 @@ public static class DummyMac
             rng.GetBytes(buffer);
             num = BitConverter.ToUInt32(buffer, 0);
         }
-        return (int)(min + ((max - min) * (num / (4294967295.0 * 1))));
+        return (int)(min + ((max - min) * (num / (double)uint.MaxValue)));
     }
 
     private static string CreatePseudoMac()
