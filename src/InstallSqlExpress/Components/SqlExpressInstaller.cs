@@ -101,22 +101,22 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
 			Util.Log.Debug("Copiando fichero de Configuración de SQL a " + folder);
 			var fileName = Path.Combine(folder, "ConfigurationFile.ini");
 			using (Stream src = Assembly.GetExecutingAssembly().GetManifestResourceStream("CALVILIO.POS.Setup.ConfigurationFile.ini"))
-			using (FileStream dbg = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
+			using (FileStream dst = new FileStream(fileName, FileMode.Create, FileAccess.Write)) {
 				var buffer = new byte[1024];
 				int sz;
-				while ((sz = src.Read(buffer, 0, buffer.Length)) > 0) dbg.Write(buffer, 0, sz);
+				while ((sz = src.Read(buffer, 0, buffer.Length)) > 0) dst.Write(buffer, 0, sz);
 			}
             Util.Log.Debug("Copiado fichero de Configuración de SQL");
             // On 64-bit Windows %ProgramW6432% gives the native Program Files folder even from a
             // 32-bit process. %ProgramFiles(x86)% is used for the WOW shared folder.
             var progFiles = Environment.ExpandEnvironmentVariables(WindowsUtils.Is64BitOperatingSystem() ? "%ProgramW6432%" : "%ProgramFiles%");
             var progFilesX86 = Environment.ExpandEnvironmentVariables(WindowsUtils.Is64BitOperatingSystem() ? "%ProgramFiles(x86)%" : "%ProgramFiles%");
-			var lines = File.ReadAllText(fileName).
+			var text = File.ReadAllText(fileName).
 				Replace("%INSTALLSHAREDDIR%", Path.Combine(progFiles, "Microsoft SQL Server")).
 				Replace("%INSTALLSHAREDWOWDIR%", Path.Combine(progFilesX86, "Microsoft SQL Server")).
 				Replace("%INSTANCEDIR%", Path.Combine(progFiles, "Microsoft SQL Server")).
 				Replace("%SQLSYSADMINACCOUNTS%", WindowsIdentity.GetCurrent().Name);
-			File.WriteAllText(fileName, lines, System.Text.Encoding.Default);
+			File.WriteAllText(fileName, text, System.Text.Encoding.Default);
 		}
         private static string GetSqlExpressSetupFilePath()
         {
