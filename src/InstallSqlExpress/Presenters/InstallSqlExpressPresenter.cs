@@ -99,8 +99,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Presenters {
 
 		private static bool ExistsAgoraSQLInstance()
 		{
-			var result = ExistsSqlServer2014Instance() || ExistsSqlServer2022Instance();
-			return result;
+			return ExistsSqlServer2014Instance() || ExistsSqlServer2022Instance();
 		}
 		/// <summary>
 		/// Reads the AGORA value under the SQL instance names key and checks its prefix without
