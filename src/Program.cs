@@ -142,9 +142,9 @@ static class Program {
     /// kept. A missing element is added as "Standalone".
     /// </summary>
     private static void UpdateInstallationType() {
-        var serversettings = Path.Combine(Util.GetInstallPath(), "server.settings.xml");
+        var serverSettingsPath = Path.Combine(Util.GetInstallPath(), "server.settings.xml");
         var xDoc = new XmlDocument();
-        using (var readerXml = new XmlTextReader(serversettings)) {
+        using (var readerXml = new XmlTextReader(serverSettingsPath)) {
             xDoc.Load(readerXml);
             var installationTypeNode = xDoc.SelectSingleNode("ServerSettings/InstallationType");
             if (installationTypeNode == null) {
@@ -161,7 +161,7 @@ static class Program {
         }
 
         // Saved only after the reader is disposed, since the reader keeps the same file open.
-        xDoc.Save(serversettings);
+        xDoc.Save(serverSettingsPath);
     }
 
     /// <summary>
@@ -193,8 +193,8 @@ static class Program {
     private static int InstallSqlExpress() {
         Util.Log.Debug("Lanzando la instalación de SqlExpress");
         IComponentChecker sqlExpressChecker = new SqlExpressChecker();
-        IComponentInstaller installComponent = new SqlExpressInstaller();
-        installSqlExpressPresenter = new InstallSqlExpressPresenter(sqlExpressChecker, installComponent);
+        IComponentInstaller sqlExpressInstaller = new SqlExpressInstaller();
+        installSqlExpressPresenter = new InstallSqlExpressPresenter(sqlExpressChecker, sqlExpressInstaller);
         var exitCode = installSqlExpressPresenter.Install();
         Util.Log.Debug($"Terminada instalación de SqlExpress con exitCode = {exitCode}");
         return exitCode;
