@@ -98,8 +98,8 @@ public static class AgoraProcessManager
 
         // The service is looked up first because a ServiceController for a missing service throws
         // when Status is read.
-        var haveService = services.Find(s => s.ServiceName == "Ágora");
-        if (haveService != null)
+        var agoraService = services.Find(s => s.ServiceName == "Ágora");
+        if (agoraService != null)
         {
             var serviceController = new ServiceController("Ágora");
             // The service is stopped before its processes are killed below.

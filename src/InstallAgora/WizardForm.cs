@@ -36,9 +36,9 @@ public partial class WizardForm : Form
     {
         get
         {
-            var myCp = base.CreateParams;
-            myCp.ClassStyle |= CP_NOCLOSE_BUTTON;
-            return myCp;
+            var createParams = base.CreateParams;
+            createParams.ClassStyle |= CP_NOCLOSE_BUTTON;
+            return createParams;
         }
     }
 

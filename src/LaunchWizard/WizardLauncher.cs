@@ -8,31 +8,31 @@ namespace CALVILIO.POS.Setup.LaunchWizard;
 public class WizardLauncher
 {
     /// <summary>
-    /// Blocks behind the wait form until Wizard.exe exits. myProcess is assigned inside the
+    /// Blocks behind the wait form until Wizard.exe exits. wizardProcess is assigned inside the
     /// callback, so reading ExitCode assumes the callback has run by the time the wait form
     /// returns.
     /// </summary>
     public int Launch() {
         Util.Log.Debug("Ejecutando wizard de configuración");
-        Process myProcess = null;
+        Process wizardProcess = null;
         UIFacade.ShowWaitFormWhileRunning("Ejecutando Asistente de Configuración. Por favor, espere...", w => {
             var path = Util.GetInstallPath();
-            myProcess = new Process {
+            wizardProcess = new Process {
                 StartInfo = {
                     WorkingDirectory = path,
                     FileName = Path.Combine(path, "Wizard.exe"),
                     Arguments = "--install"
                 }
             };
-            Util.Log.Debug($"Ejecutando {myProcess.StartInfo.FileName}");
-            myProcess.Start();
+            Util.Log.Debug($"Ejecutando {wizardProcess.StartInfo.FileName}");
+            wizardProcess.Start();
             // Waits until the wizard's window is ready for input, then keeps waiting until the
             // process exits.
-            myProcess.WaitForInputIdle();
+            wizardProcess.WaitForInputIdle();
             
-            myProcess.WaitForExit();
+            wizardProcess.WaitForExit();
         });
-        Util.Log.Debug($"Wizard ejecutado con código de retorno = {myProcess.ExitCode}");
-        return myProcess.ExitCode;
+        Util.Log.Debug($"Wizard ejecutado con código de retorno = {wizardProcess.ExitCode}");
+        return wizardProcess.ExitCode;
     }
 }
