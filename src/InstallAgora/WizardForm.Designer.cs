@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 partial class WizardForm
 {
-    private IContainer? components;
+    private IContainer components;
 
     private Button btnBack;
     private Button btnCancel;
