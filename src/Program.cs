@@ -14,7 +14,7 @@ namespace CALVILIO.POS.Setup;
 
 static class Program {
     private static InstallSqlExpressPresenter installSqlExpressPresenter;
-    private const int MSI_REBOOT_EXIT_CODE = 3010;
+    internal const int MSI_REBOOT_EXIT_CODE = 3010;
 
     /// <summary>
     /// Runs the install steps in a fixed order. The first failing step ends the run with its code.

@@ -9,7 +9,6 @@ using CALVILIO.POS.Setup.Common;
 namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
 {
 	public class SqlExpressInstaller : IComponentInstaller {
-        private const int REBOOT_REQUIRED_EXIT_CODE = 3010;
 
         /// <summary>
         /// Returns 0 on success, 3010 when setup succeeded but asks for a reboot, -1 when extraction
@@ -38,7 +37,7 @@ namespace CALVILIO.POS.Setup.InstallSqlExpress.Components
                 }
                 finally
                 {
-                    if (result == 0 || result == REBOOT_REQUIRED_EXIT_CODE)
+                    if (result == 0 || result == Program.MSI_REBOOT_EXIT_CODE)
                     {
                         // Runs only on success. A failure here is logged and does not change the
                         // result.
